@@ -1,0 +1,158 @@
+using UnityEngine;
+using UnityScript.Lang;
+
+/*
+*	Area class - used to hold information about a specific
+*	region or section of the scene.
+*
+*	The class is simpler than Bounds which could be used in
+*	in it's place.
+*/
+[System.Serializable]
+public class Area {
+	public float startX;
+	public float startZ;
+	public float widthX;
+	public float widthZ;
+	
+	/** Constructor for the Area class */
+	public Area(float sx, float sy, float wx, float wz) {
+		startX = sx;
+		// The second argument is the Z start; the area lies in the XZ plane.
+		startZ = sy;
+		widthX = wx;
+		widthZ = wz;
+	}
+}
+
+/*
+*	ANode class - contains information about a single node in
+*	in the A* grid, this node is connecteed to a section in the grid.
+*
+*	It contains the scoring and state information needed to process
+*	the node.
+*/
+[System.Serializable]
+public class ANode {
+	public int ID;
+
+	public Vector3 pos;					// Node position in 3D space
+
+	/** Lists of Nodes (both types) */
+	public Node[] allNodesList;			// All nodes local to this A* node
+	public ANode[] neighboursList;		// All nodes local to the A* node forming our A* graph
+
+	public UnityScript.Lang.Array sortedNeighbourNodes;
+
+	public int sectionID;				// Reference to the section this node belongs to
+
+	public float width;					// Width of this nodes area
+	public float length;				// Length of this nodes area
+	
+	public ANode parent;				// Parent node in the search
+	public float scoreG;				// Distance from the waypoint
+	public float scoreH;				// Distance from the end point
+	public float scoreF;				// Total score from components scoreG and scoreH
+	public _ListState listState;		// State of the node in the search
+	
+	public float tempScoreG;			// Used to store a G score temporarily
+
+	/** Constructor for the ANode class */
+	public ANode(int id) {
+		allNodesList = new Node[0];
+		neighboursList = new ANode[0];
+		sortedNeighbourNodes = new UnityScript.Lang.Array();
+		sectionID = -1;
+		listState = _ListState.Unassigned;
+		ID = id;
+	}
+	
+	/** Processes a neighbour node. Primarily sets the scores
+		of the node. */
+	public virtual void ProcessNeighbour(ANode aNode){
+		ProcessNeighbour(aNode.pos);
+	}
+
+	/** Processes a neighbour node. Primarily sets the scores
+		of the node. */
+	public virtual void ProcessNeighbour(Vector3 targetPos)
+	{
+		for (int i = 0; i < neighboursList.Length; i++) {
+		
+			// if adjacent A* node has unassigned state
+			if (neighboursList[i].listState == _ListState.Unassigned) {
+				
+				neighboursList[i].scoreG = scoreG + Vector3.Distance (pos, neighboursList[i].pos);	
+				neighboursList[i].scoreH = Vector3.Distance (neighboursList[i].pos, targetPos);	
+				neighboursList[i].UpdateScoreF ();
+				neighboursList[i].parent = this;
+				
+			} else if (neighboursList[i].listState == _ListState.Open) {
+				
+				// if adjacent A* node is in open state, then only update the node if the new G score
+				// is less than previous one
+				tempScoreG = scoreG + Vector3.Distance (pos, neighboursList[i].pos);
+				
+				// if this path to node is no buetter then do nothing
+				if (neighboursList[i].scoreG <= tempScoreG)
+					continue;
+
+				neighboursList[i].parent = this;
+				neighboursList[i].scoreG = tempScoreG;
+				neighboursList[i].UpdateScoreF ();
+			}
+
+		}
+	}
+	
+	/** Updates the F score (G+H) */
+	public virtual void UpdateScoreF()
+	{
+		// Must be called again after either G or H changes, otherwise the F score used for
+		// ordering is stale.
+		scoreF = scoreG + scoreH;
+	}
+}
+
+/*
+*	QueueItem class - used to hold the information for a pending
+*	pathfinding request, this includes the callback function
+*/
+[System.Serializable]
+public class QueueItem {
+	
+	public Node startNode;			// Start node the pathfinder will start with
+	public Node endNode;			// End node the pathfinder has to connect to
+	public ANode startANode;		// Start node the pathfinder will start with
+	public ANode endANode;			// End node the pathfinder has to connect to
+	
+	public Vector3 startPoint;		// The log start point
+	public Vector3 endPoint;		// The log end point
+
+	public Boo.Lang.ICallable callBackFunc;	// Callback function to return path to	
+	
+	/** Constructor for the QueueItem class */
+	public QueueItem (Node n1, Node n2, Vector3 p1, Vector3 p2, Boo.Lang.ICallable func)
+	{
+		this.startNode = n1;
+		this.endNode = n2;
+		
+		this.startPoint = p1;
+		this.endPoint = p2;
+		
+		this.callBackFunc = func;
+	}
+	
+	/** Constructor for the QueueItem class */
+	public QueueItem (ANode n1, ANode n2, Vector3 p1, Vector3 p2, Boo.Lang.ICallable func)
+	{
+		this.startANode = n1;
+		this.endANode = n2;
+		
+		this.startPoint = p1;
+		this.endPoint = p2;
+		
+		this.callBackFunc = func;
+	}
+	
+}
