@@ -2,6 +2,9 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
+// Receives the path found by GetPath.
+public delegate void SetPathCallback(List<Vector3> path);
+
 /// <summary>
 /// Single scene-wide pathfinder: Awake stores this instance in a static field, so the static
 /// GetPath routes all requests through whichever PathFinderC woke last, and only one search runs at
@@ -686,7 +689,7 @@ public class PathFinderC : MonoBehaviour {
 					{
 						neighbour.listState = _ListState.Open;
 						openList.Add(neighbour);
-						openList = BinaryHeap.InsertToList(openList, neighbour.scoreF);
+						openList = BinaryHeap.InsertToListA(openList, neighbour.scoreF);
 					}
 				}
 				
@@ -701,7 +704,7 @@ public class PathFinderC : MonoBehaviour {
 				// RemoveFromList restore heap order from index 0.
 				openList[0] = openList[openList.Count-1];
 				openList.RemoveAt(openList.Count-1);
-				openList = BinaryHeap.RemoveFromList(openList , 0);
+				openList = BinaryHeap.RemoveFromListA(openList , 0);
 				searchCounter ++;
 				loopCounter ++;
 				if(currentANode == endANode)

@@ -118,7 +118,7 @@ public class BinaryHeap : UnityEngine.MonoBehaviour
     /// must already have appended the node for val to nodeList, so both arrays have the same
     /// length.
     /// </summary>
-    public static UnityScript.Lang.Array InsertToList(UnityScript.Lang.Array nodeList, float val)
+    public static System.Collections.Generic.List<Node> InsertToList(System.Collections.Generic.List<Node> nodeList, float val)
     {
         heapF.Add(val);
 
@@ -166,7 +166,7 @@ public class BinaryHeap : UnityEngine.MonoBehaviour
     /// Only the cost's last slot is removed here. The caller must move or drop the matching last
     /// node in nodeList, or the two arrays fall out of step.
     /// </summary>
-    public static UnityScript.Lang.Array RemoveFromList(UnityScript.Lang.Array nodeList, int pos)
+    public static System.Collections.Generic.List<Node> RemoveFromList(System.Collections.Generic.List<Node> nodeList, int pos)
     {
         heapF[pos] = heapF[heapF.length - 1];
         heapF.RemoveAt(heapF.length - 1);
@@ -228,7 +228,7 @@ public class BinaryHeap : UnityEngine.MonoBehaviour
     /// <summary>
     /// Same as InsertToList but for ANode lists, and it shares the same heapF.
     /// </summary>
-    public static UnityScript.Lang.Array InsertToListA(UnityScript.Lang.Array nodeList, float val)
+    public static System.Collections.Generic.List<ANode> InsertToListA(System.Collections.Generic.List<ANode> nodeList, float val)
     {
         heapF.Add(val);
 
@@ -269,7 +269,7 @@ public class BinaryHeap : UnityEngine.MonoBehaviour
     /// <summary>
     /// Same as RemoveFromList but for ANode lists, with the same pairing rule for the last element.
     /// </summary>
-    public static UnityScript.Lang.Array RemoveFromListA(UnityScript.Lang.Array nodeList, int pos)
+    public static System.Collections.Generic.List<ANode> RemoveFromListA(System.Collections.Generic.List<ANode> nodeList, int pos)
     {
         heapF[pos] = heapF[heapF.length - 1];
         heapF.RemoveAt(heapF.length - 1);

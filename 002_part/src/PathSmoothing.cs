@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 [System.Serializable]
 public class PathSmoothing : MonoBehaviour
@@ -7,7 +8,7 @@ public class PathSmoothing : MonoBehaviour
 	/// Mean, LOS and MeanLOS pick a smoother; any other value runs line-of-sight removal only on
 	/// AGrid graphs and otherwise returns the path unchanged.
 	/// </summary>
-	public static UnityScript.Lang.Array SmoothPath (UnityScript.Lang.Array p, _PathSmoothing method)
+	public static List<Vector3> SmoothPath (List<Vector3> p, _PathSmoothing method)
 	{
 		switch (method) {
 		
@@ -24,7 +25,7 @@ public class PathSmoothing : MonoBehaviour
 			break;
 			
 		default:
-			if (NodeGeneratorJS.GetGraphType() == _GraphType.AGrid) {
+			if (NodeGeneratorC.GetGraphType() == _GraphType.AGrid) {
 				p = LOSPathSmoothing (p);
 			}
 			break;
@@ -61,18 +62,18 @@ public class PathSmoothing : MonoBehaviour
 	/// Edits p in place: drops p[i+1] when the agent's sphere reaches p[i+2] unobstructed and every
 	/// sampled point on the way is walkable.
 	/// </summary>
-	public static UnityScript.Lang.Array LOSPathSmoothing (UnityScript.Lang.Array p)
+	public static List<Vector3> LOSPathSmoothing (List<Vector3> p)
 	{		
 		int i = 0;
 		
-		float gridSize = NodeGeneratorJS.GetGridSize ();
-		float agentRadius = NodeGeneratorJS.nodeGenerator.agentRadius;
+		float gridSize = NodeGeneratorC.GetGridSize ();
+		float agentRadius = NodeGeneratorC.nodeGenerator.agentRadius;
 
 		bool isOld = false;
 		Vector3 _si = new Vector3 ();
 		Vector3 _sii = new Vector3 ();
 
-		while (i + 2 < p.length) {
+		while (i + 2 < p.Count) {
 			isOld = false;
 			_si = (Vector3)p [i];
 			_sii = (Vector3)p [i + 2];
@@ -92,13 +93,13 @@ public class PathSmoothing : MonoBehaviour
 					Vector3 iPoint = _si + (_sii - _si) * ((float)j / (float)maxSamples);
 										
 					// if graph node is outside walkable area
-					if (NodeGeneratorJS.GetGraphType() == _GraphType.Grid) {
-						if (!PathFinderJS.IsWithinWalkableArea (iPoint)) {
+					if (NodeGeneratorC.GetGraphType() == _GraphType.Grid) {
+						if (!PathFinderC.IsWithinWalkableArea (iPoint)) {
 							flagOutside = true;
 							break;
 						}
-					} else if (NodeGeneratorJS.GetGraphType() == _GraphType.AGrid) {
-						if (!PathFinderJS.IsWithinWalkableAreaA (iPoint)) {
+					} else if (NodeGeneratorC.GetGraphType() == _GraphType.AGrid) {
+						if (!PathFinderC.IsWithinWalkableAreaA (iPoint)) {
 							flagOutside = true;
 							break;
 						}
@@ -127,16 +128,16 @@ public class PathSmoothing : MonoBehaviour
 	/// Needs at least two points; the LOS pass only removes interior points, so p[1] still exists
 	/// afterwards.
 	/// </summary>
-	public static UnityScript.Lang.Array MeanLOSSmoothing (UnityScript.Lang.Array p)
+	public static List<Vector3> MeanLOSSmoothing (List<Vector3> p)
 	{
-		if (p.length < 2)
+		if (p.Count < 2)
 			return p;
 
-		float gridSize = NodeGeneratorJS.GetGridSize ();
+		float gridSize = NodeGeneratorC.GetGridSize ();
 
 		p = LOSPathSmoothing (p);
 		
-		UnityScript.Lang.Array _pathSm = new UnityScript.Lang.Array ();
+		List<Vector3> _pathSm = new List<Vector3> ();
 		_pathSm.Add (p [0]);
 		
 		float _d = Vector3.Distance ((Vector3)p [0], (Vector3)p [1]);
@@ -153,7 +154,7 @@ public class PathSmoothing : MonoBehaviour
 			
 		}
 		
-		for (int i = 1; i < p.length - 1; i ++) {
+		for (int i = 1; i < p.Count - 1; i ++) {
 			Vector3 _p1 = (Vector3)p [i - 1];
 			Vector3 _p2 = (Vector3)p [i];
 			Vector3 _p3 = (Vector3)p [i + 1];
@@ -181,19 +182,19 @@ public class PathSmoothing : MonoBehaviour
 			}
 		}
 		
-		_pathSm.Add (p [p.length - 1]);
+		_pathSm.Add (p [p.Count - 1]);
 		
 		_pathSm = WeightedMeanSmoothPath5 (_pathSm);
 		return _pathSm;
 	}
 	
 	/// <summary>
-	/// Works on a builtin copy and returns a new Array; the endpoints never change, and each point
+	/// Works on a builtin copy and returns a new list; the endpoints never change, and each point
 	/// is averaged with neighbours already smoothed earlier in the loop.
 	/// </summary>
-	public static UnityScript.Lang.Array WeightedMeanSmoothPath5 (UnityScript.Lang.Array path)
+	public static List<Vector3> WeightedMeanSmoothPath5 (List<Vector3> path)
 	{
-		Vector3[] _ps = (Vector3[])path.ToBuiltin (typeof(Vector3));
+		Vector3[] _ps = path.ToArray ();
 		
 		for (int i = 1; i < _ps.Length - 1; i++) {
 			
@@ -239,6 +240,6 @@ public class PathSmoothing : MonoBehaviour
 			}
 		}
 		
-		return new UnityScript.Lang.Array (_ps);
+		return new List<Vector3> (_ps);
 	}
 }

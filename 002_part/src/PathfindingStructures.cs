@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityScript.Lang;
+using System.Collections.Generic;
 
 /*
 *	Area class - used to hold information about a specific
@@ -26,6 +27,86 @@ public class Area {
 }
 
 /*
+*	Node class - contains information about a single cell of the
+*	grid or a single waypoint, with its links to the neighbouring
+*	nodes and the scoring and state information of the search.
+*/
+[System.Serializable]
+public class Node {
+	public int ID;
+
+	public Vector3 pos;					// Node position in 3D space
+	public bool walkable;				// Whether the agent can stand on this node
+	public int section;					// Connected region of the node, 0 before clustering
+	public int aNodeID;					// A* node this node was merged into, -1 if none
+
+	/** Linked nodes, with the cost to each at the same index */
+	public Node[] neighbourNode;
+	public float[] neighbourCost;
+	public UnityScript.Lang.Array neighbourANodeID;	// IDs of the A* nodes this node borders
+
+	public Node parent;					// Parent node in the search
+	public float scoreG;				// Distance from the waypoint
+	public float scoreH;				// Distance from the end point
+	public float scoreF;				// Total score from components scoreG and scoreH
+	public _ListState listState;		// State of the node in the search
+
+	public float tempScoreG;			// Used to store a G score temporarily
+
+	/** Constructor for the Node class */
+	public Node(Vector3 pos, int id) {
+		this.pos = pos;
+		ID = id;
+		walkable = true;
+		section = 0;
+		aNodeID = -1;
+		neighbourNode = new Node[0];
+		neighbourANodeID = new UnityScript.Lang.Array();
+		listState = _ListState.Unassigned;
+	}
+
+	/** Sets the linked nodes and their costs, paired by index */
+	public virtual void SetNeighbour(UnityScript.Lang.Array nodes, UnityScript.Lang.Array costs) {
+		neighbourNode = (Node[])nodes.ToBuiltin(typeof(Node));
+		neighbourCost = (float[])costs.ToBuiltin(typeof(float));
+	}
+
+	/** Processes the neighbour nodes. Primarily sets the scores
+		of the nodes, with the link cost as the step cost. */
+	public virtual void ProcessNeighbour(Vector3 targetPos)
+	{
+		for (int i = 0; i < neighbourNode.Length; i++) {
+
+			if (neighbourNode[i].listState == _ListState.Unassigned) {
+
+				neighbourNode[i].scoreG = scoreG + neighbourCost[i];
+				neighbourNode[i].scoreH = Vector3.Distance (neighbourNode[i].pos, targetPos);
+				neighbourNode[i].UpdateScoreF ();
+				neighbourNode[i].parent = this;
+
+			} else if (neighbourNode[i].listState == _ListState.Open) {
+
+				tempScoreG = scoreG + neighbourCost[i];
+
+				if (neighbourNode[i].scoreG <= tempScoreG)
+					continue;
+
+				neighbourNode[i].parent = this;
+				neighbourNode[i].scoreG = tempScoreG;
+				neighbourNode[i].UpdateScoreF ();
+			}
+
+		}
+	}
+
+	/** Updates the F score (G+H) */
+	public virtual void UpdateScoreF()
+	{
+		scoreF = scoreG + scoreH;
+	}
+}
+
+/*
 *	ANode class - contains information about a single node in
 *	in the A* grid, this node is connecteed to a section in the grid.
 *
@@ -42,7 +123,7 @@ public class ANode {
 	public Node[] allNodesList;			// All nodes local to this A* node
 	public ANode[] neighboursList;		// All nodes local to the A* node forming our A* graph
 
-	public UnityScript.Lang.Array sortedNeighbourNodes;
+	public List<Node[]> sortedNeighbourNodes;
 
 	public int sectionID;				// Reference to the section this node belongs to
 
@@ -61,7 +142,7 @@ public class ANode {
 	public ANode(int id) {
 		allNodesList = new Node[0];
 		neighboursList = new ANode[0];
-		sortedNeighbourNodes = new UnityScript.Lang.Array();
+		sortedNeighbourNodes = new List<Node[]>();
 		sectionID = -1;
 		listState = _ListState.Unassigned;
 		ID = id;
@@ -129,10 +210,10 @@ public class QueueItem {
 	public Vector3 startPoint;		// The log start point
 	public Vector3 endPoint;		// The log end point
 
-	public Boo.Lang.ICallable callBackFunc;	// Callback function to return path to	
+	public SetPathCallback callBackFunc;	// Callback function to return path to	
 	
 	/** Constructor for the QueueItem class */
-	public QueueItem (Node n1, Node n2, Vector3 p1, Vector3 p2, Boo.Lang.ICallable func)
+	public QueueItem (Node n1, Node n2, Vector3 p1, Vector3 p2, SetPathCallback func)
 	{
 		this.startNode = n1;
 		this.endNode = n2;
@@ -144,7 +225,7 @@ public class QueueItem {
 	}
 	
 	/** Constructor for the QueueItem class */
-	public QueueItem (ANode n1, ANode n2, Vector3 p1, Vector3 p2, Boo.Lang.ICallable func)
+	public QueueItem (ANode n1, ANode n2, Vector3 p1, Vector3 p2, SetPathCallback func)
 	{
 		this.startANode = n1;
 		this.endANode = n2;

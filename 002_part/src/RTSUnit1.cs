@@ -11,7 +11,7 @@ public class RTSUnit1 : UnityEngine.MonoBehaviour
     public float agentHeight = 1;
 
     // Our character's final path
-    private UnityScript.Lang.Array path = new UnityScript.Lang.Array();
+    private System.Collections.Generic.List<UnityEngine.Vector3> path = new System.Collections.Generic.List<UnityEngine.Vector3>();
 
     // Animations we will use to make our movements look more believable
     public UnityEngine.AnimationClip idleAnimation;
@@ -135,11 +135,11 @@ public class RTSUnit1 : UnityEngine.MonoBehaviour
     {
         // The path arrives later through SetPath, so the unit keeps following its old path until
         // the callback replaces it.
-        PathFinderJS.GetPath(transform.position, point, SetPath);
+        PathFinderC.GetPath(transform.position, point, SetPath);
     }
 
     //  Setter delegate callback
-    public virtual void SetPath(UnityScript.Lang.Array p)
+    public virtual void SetPath(System.Collections.Generic.List<UnityEngine.Vector3> p)
     {
         // The array is stored as given, and Update then removes reached waypoints from it.
         path = p;

@@ -28,3 +28,12 @@ public enum _ListState
 	Open = 1,
 	Close = 2,
 }
+
+[Serializable]
+public enum _PathSmoothing
+{
+	Mean = 0,
+	LOS = 1,
+	MeanLOS = 2,
+	None = 3,
+}

@@ -8,8 +8,8 @@ using System.Collections.Generic;
 /// rectangular ANode blocks.
 /// </summary>
 [System.Serializable]
-[RequireComponent(typeof(PathFinderJS))]
-public class NodeGeneratorJS : MonoBehaviour
+[RequireComponent(typeof(PathFinderC))]
+public class NodeGeneratorC : MonoBehaviour
 {
     public _GraphType graphType = _GraphType.AGrid;
     public Transform waypoint = null;
@@ -25,9 +25,10 @@ public class NodeGeneratorJS : MonoBehaviour
 
     public bool showDebugMessage = false;
     Node[] nodeGraph = null;
+    bool[] walkableList = null;
     Color[] sectionColor = null;
     [System.NonSerialized]
-    public static NodeGeneratorJS nodeGenerator = null;
+    public static NodeGeneratorC nodeGenerator = null;
     ANode[] nodeGraphMacro = null;
     public bool showGizmo = false;
 
@@ -241,6 +242,9 @@ public class NodeGeneratorJS : MonoBehaviour
         }
 
         Clustering();
+
+        walkableList = new bool[nodeGraph.Length];
+        for (int i = 0; i < nodeGraph.Length; i++) walkableList[i] = nodeGraph[i].walkable;
 
         if (graphType == _GraphType.AGrid)
         {
@@ -677,6 +681,14 @@ public class NodeGeneratorJS : MonoBehaviour
     {
         if (nodeGenerator != null)
             return nodeGenerator.nodeGraph;
+        else
+            return null;
+    }
+
+    public static bool[] GetWalkableList()
+    {
+        if (nodeGenerator != null)
+            return nodeGenerator.walkableList;
         else
             return null;
     }
