@@ -90,8 +90,7 @@ public class PathFinderC : MonoBehaviour {
 			// 3*10+2 = 32.
 			int index = x*gridSizeX + z;
 			
-			// Index 0 is treated as not walkable here, because the test is > 0 rather than >= 0.
-			if(index > 0 && index < walkableList.Length && walkableList[index] == true)
+			if(index >= 0 && index < walkableList.Length && walkableList[index] == true)
 			{
 				return true;
 			}
@@ -117,7 +116,7 @@ public class PathFinderC : MonoBehaviour {
 			// caller.
 			if(index >= 0 && index < allNode.Length)
 				point.y = allNode[index].pos.y;
-			if(index > 0 && index < allNode.Length && allNode[index].walkable == true)
+			if(index >= 0 && index < allNode.Length && allNode[index].walkable == true)
 			{
 				return true;
 			}
@@ -575,6 +574,7 @@ public class PathFinderC : MonoBehaviour {
 				if(pathFinder.searchToNearestCluster)
 				{
 					endNode = GetNearestNodeToCluster(endNode, startNode.section);
+					endPoint = endNode.pos;
 				}
 				else
 				{
@@ -601,6 +601,7 @@ public class PathFinderC : MonoBehaviour {
 				if(pathFinder.searchToNearestCluster)
 				{
 					endNode = GetNearestNodeToCluster(endNode, startNode.section);
+					endPoint = endNode.pos;
 				}
 				else
 				{
