@@ -170,6 +170,8 @@ public class GUI_Intreface : MonoBehaviour
 				// per OnGUI call.
 				if(cailloisOuvert==false){
 				code.GetComponent<Statistique>().incrCaillois();
+				for(int i=0;i<ZoneAudio.Length;i++)
+				ZoneAudio[i].GetComponent<TriggerAudio>().pausePourCaillois();
 				cailloisOuvert=true;
 				}
 				if (GUI.Button(new Rect(Screen.width -Screen.width*lageurZone-20,Screen.height-Screen.height*hauteurZone
@@ -177,6 +179,8 @@ public class GUI_Intreface : MonoBehaviour
 				{		
 				caillois=false;
 				cailloisOuvert=false;					
+				for(int i=0;i<ZoneAudio.Length;i++)
+				ZoneAudio[i].GetComponent<TriggerAudio>().playPourCaillois();
 				}
 				// Both page buttons sit at the same spot; page1 decides which one is drawn, and
 				// the panel image is swapped by changing the style's background.
