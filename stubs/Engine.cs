@@ -86,6 +86,7 @@ namespace StandIn
 			Input.up[0] = Input.held[0];
 			Input.held[0] = Input.down[0] = pressQueued;
 			pressQueued = false;
+			GUI.clickUsed = false;
 			Drawn.RemoveAll(d => d.Until <= Time.time);
 
 			Triggers();

@@ -66,15 +66,18 @@ namespace UnityEngine
 	public static class GUI
 	{
 		public static int depth;
+		internal static bool clickUsed;
 
 		public static void Box(Rect position, string text, GUIStyle style) { Engine.Draw(new Drawing { Kind = "box", Rect = position, Text = text, Style = style }); }
 
-		/// <summary>True in the frame that a left click lands inside the rect.</summary>
+		/// <summary>True in the frame that a left click lands inside the rect; the first button to take the click uses it up.</summary>
 		public static bool Button(Rect position, string text, GUIStyle style)
 		{
 			Engine.Draw(new Drawing { Kind = "button", Rect = position, Text = text, Style = style });
 			Vector3 mouse = Input.mousePosition;
-			return Input.GetMouseButtonDown(0) && position.Contains(new Vector3(mouse.x, Screen.height - mouse.y, 0));
+			bool clicked = !clickUsed && Input.GetMouseButtonDown(0) && position.Contains(new Vector3(mouse.x, Screen.height - mouse.y, 0));
+			clickUsed |= clicked;
+			return clicked;
 		}
 	}
 
