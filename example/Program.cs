@@ -57,6 +57,18 @@ public static class Program
 			output.WriteLine(Engine.Log[logged]);
 	}
 
+	/// <summary>
+	/// Where a click reaches the button, in mouse pixels: its middle, or the middle of its bottom
+	/// edge where a button drawn before it covers the middle.
+	/// </summary>
+	public static Vector3 ClickPoint(Drawing button)
+	{
+		Rect r = button.Rect;
+		Vector3 middle = new Vector3(r.x + r.width / 2, r.y + r.height / 2, 0);
+		if (Engine.Drawn.TakeWhile(d => d != button).Any(d => d.Kind == "button" && d.Rect.Contains(middle))) middle.y = r.y + r.height - 2;
+		return new Vector3(middle.x, UnityEngine.Screen.height - middle.y, 0);
+	}
+
 	/// <summary>What the frame shows: GUI, objects that show something, and the drawings.</summary>
 	public static void Screen(TextWriter output)
 	{
@@ -67,7 +79,7 @@ public static class Program
 			Rect r = d.Rect;
 			output.WriteLine("gui " + d.Kind + " \"" + d.Text + "\" at " + r + (d.Style == null || d.Style.name == "" ? "" : " style " + d.Style.name)
 				+ (background == null ? "" : " image " + background.name)
-				+ (d.Kind == "button" ? " click " + (r.x + r.width / 2).ToString("0") + " " + (UnityEngine.Screen.height - r.y - r.height / 2).ToString("0") : ""));
+				+ (d.Kind == "button" ? " click " + ClickPoint(d).x.ToString("0") + " " + ClickPoint(d).y.ToString("0") : ""));
 		}
 		foreach (GameObject go in Engine.Objects.Where(o => o.activeInHierarchy))
 		{
