@@ -190,8 +190,13 @@ public static class Scenes
 		timing.objets = Enumerable.Range(0, 24).Select(i => Shown("Illustration " + i, new Vector3(20, 0, 25), false)).ToArray();
 		timing.timingOnOff = Enumerable.Range(0, 48).Select(i => (i % 6 + 1) / 7f).ToArray();
 
-		// The comments stand taller than the zone, so the mouse ray meets them first.
+		// The zones update before the comments, so a playing comment has the last word on the gauge.
 		GameObject comments = Make("Comments KRIEGSPIEL", Vector3.zero);
+		TriggerAudio[] zones = {
+			Zone("KRIEGSPIEL", 10, 30, comments, gui, code, illustrations),
+			Zone("STATISTIQUES", 30, 10, Make("Comments STATISTIQUES", Vector3.zero), gui, code, illustrations) };
+		// The comments stand taller than the zone, so the mouse ray meets them first.
+
 		OnclickComment[] clicks = new OnclickComment[2];
 		for (int i = 0; i < 2; i++)
 		{
@@ -207,15 +212,13 @@ public static class Scenes
 		}
 		GameObject[] commentObjects = clicks.Select(c => c.gameObject).ToArray();
 		foreach (OnclickComment click in clicks) click.CommentaireZone = commentObjects;
-
-		GameObject[] zones = {
-			Zone("KRIEGSPIEL", 10, 30, comments, commentObjects, gui, code, illustrations),
-			Zone("STATISTIQUES", 30, 10, Make("Comments STATISTIQUES", Vector3.zero), new GameObject[0], gui, code, illustrations) };
-		bar.ZoneAudio = zones;
+		zones[0].CommentaireZone = commentObjects;
+		zones[1].CommentaireZone = new GameObject[0];
+		bar.ZoneAudio = zones.Select(z => z.gameObject).ToArray();
 		bar.code = code;
 
 		JaugeSon gauge = code.AddComponent<JaugeSon>();
-		gauge.ZoneAudio = zones;
+		gauge.ZoneAudio = bar.ZoneAudio;
 		gauge.CommentaireZone = commentObjects;
 		gauge.lageurZone = bar.lageurZone;
 		gauge.hauteurZoneMid = bar.hauteurZoneMid;
@@ -259,8 +262,8 @@ public static class Scenes
 		carre.perso = Player;
 	}
 
-	// A narration zone: a trigger box x-5..x+5, z 10..20, with its narration, comments and markers.
-	static GameObject Zone(string title, float x, float length, GameObject comments, GameObject[] commentObjects, GameObject gui, GameObject code, GameObject illustrations)
+	// A narration zone: a trigger box x-5..x+5, z 10..20, with its narration, comment group and markers.
+	static TriggerAudio Zone(string title, float x, float length, GameObject comments, GameObject gui, GameObject code, GameObject illustrations)
 	{
 		GameObject zone = Solid("Zone " + title, new Vector3(x, 1.5f, 15), new Vector3(10, 3, 10), true);
 		Audio(zone, title + " narration", length);
@@ -270,9 +273,8 @@ public static class Scenes
 		narration.code = code;
 		narration.illustration = illustrations;
 		narration.comment = comments;
-		narration.CommentaireZone = commentObjects;
 		narration.ligneCommentaire = Shown("Comment line " + title, new Vector3(x, 0, 11));
 		narration.zoneVisitee = Shown("Visited " + title, new Vector3(x, 0, 21), false);
-		return zone;
+		return narration;
 	}
 }
