@@ -189,7 +189,7 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		Material m;
-		public Material material { get { return m ?? (m = new Material()); } set { m = value; } }
+		public Material material { get { return m ?? (m = new Material()); } }
 	}
 
 	public class AnimationClip : Object { }
