@@ -35,8 +35,8 @@ public static class Program
 		{
 			case "frames": Engine.Frames((int)number(1)); break;
 			case "mouse": Engine.MouseAt(number(1), number(2)); Engine.Frame(); break;
-			case "click": Engine.MouseAt(number(1), number(2)); Engine.PressLeft(); Engine.Frames(2); break;
-			case "rclick": Engine.MouseAt(number(1), number(2)); Engine.PressRight(); Engine.Frame(); break;
+			case "click": Engine.MouseAt(number(1), number(2)); Engine.Press(0); Engine.Frames(2); break;
+			case "rclick": Engine.MouseAt(number(1), number(2)); Engine.Press(1); Engine.Frame(); break;
 			case "key":
 				Engine.HoldKey(w[1], true);
 				Engine.Frames((int)number(2));
@@ -77,9 +77,10 @@ public static class Program
 		{
 			Texture2D background = d.Style == null ? null : d.Style.normal.background;
 			Rect r = d.Rect;
+			Vector3 click = ClickPoint(d);
 			output.WriteLine("gui " + d.Kind + " \"" + d.Text + "\" at " + r + (d.Style == null || d.Style.name == "" ? "" : " style " + d.Style.name)
 				+ (background == null ? "" : " image " + background.name)
-				+ (d.Kind == "button" ? " click " + ClickPoint(d).x.ToString("0") + " " + ClickPoint(d).y.ToString("0") : ""));
+				+ (d.Kind == "button" ? " click " + click.x.ToString("0") + " " + click.y.ToString("0") : ""));
 		}
 		foreach (GameObject go in Engine.Objects.Where(o => o.activeInHierarchy))
 		{

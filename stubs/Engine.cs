@@ -45,7 +45,7 @@ namespace StandIn
 		static List<Routine> routines = new List<Routine>();
 		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 		static GameObject hovered, pressed;
-		static bool pressQueued;
+		static readonly bool[] pressQueued = new bool[2];
 		static string drawer;
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
@@ -62,11 +62,8 @@ namespace StandIn
 
 		public static void MouseAt(float x, float y) { Input.mousePosition = new Vector3(x, y, 0); }
 
-		/// <summary>The left button goes down in the next frame and up in the frame after.</summary>
-		public static void PressLeft() { pressQueued = true; }
-
-		/// <summary>The right button is down for the next frame.</summary>
-		public static void PressRight() { Input.down[1] = true; }
+		/// <summary>Mouse button 0 (left) or 1 (right) goes down in the next frame and up in the frame after.</summary>
+		public static void Press(int button) { pressQueued[button] = true; }
 
 		public static void HoldKey(string name, bool held)
 		{
@@ -83,9 +80,9 @@ namespace StandIn
 			FrameCount++;
 			Time.time += Time.deltaTime;
 			Time.timeSinceLevelLoad += Time.deltaTime;
-			Input.up[0] = Input.held[0];
-			Input.held[0] = Input.down[0] = pressQueued;
-			pressQueued = false;
+			Input.leftUp = Input.down[0];
+			for (int b = 0; b < 2; b++) Input.down[b] = pressQueued[b];
+			pressQueued[0] = pressQueued[1] = false;
 			GUI.clickUsed = false;
 			Drawn.RemoveAll(d => d.Until <= Time.time);
 
@@ -108,7 +105,6 @@ namespace StandIn
 			if (GizmosOn)
 				foreach (MonoBehaviour b in Behaviours(false)) { Gizmos.color = Color.white; Call(b, "OnDrawGizmos"); }
 
-			Input.down[0] = Input.down[1] = false;
 			if (levelToLoad >= 0)
 			{
 				int level = levelToLoad;
@@ -258,7 +254,7 @@ namespace StandIn
 				hovered = over;
 			}
 			if (Input.down[0] && over != null) Send(pressed = over, "OnMouseDown");
-			if (Input.up[0] && pressed != null)
+			if (Input.leftUp && pressed != null)
 			{
 				Send(pressed, "OnMouseUp");
 				pressed = null;

@@ -24,7 +24,8 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		internal static bool[] down = new bool[3], up = new bool[3], held = new bool[3];
+		internal static bool[] down = new bool[2];
+		internal static bool leftUp;
 		internal static HashSet<string> keys = new HashSet<string>();
 
 		/// <summary>In pixels, from the bottom left corner of the screen.</summary>
