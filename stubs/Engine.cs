@@ -99,7 +99,8 @@ namespace StandIn
 					if (go.activeInHierarchy && a.isPlaying && a.clip != null)
 					{
 						a.time += Time.deltaTime;
-						if (a.time >= a.clip.length) { a.time = a.clip.length; a.isPlaying = false; }
+						// A clip played to its end stops, and its position reads 0 again, as in the engine.
+						if (a.time >= a.clip.length) { a.time = 0; a.isPlaying = false; }
 					}
 			foreach (MonoBehaviour b in Behaviours(true)) Call(b, "OnGUI");
 			if (GizmosOn)

@@ -102,8 +102,8 @@ public class TriggerAudio : MonoBehaviour
 		{
 			((GUI_Intreface)menuMid.GetComponent(typeof(GUI_Intreface))).commentaires = true;
 		}
-		// When the clip ends: rewind, stop, and mark the area visited.
-		if (soundRatio == 1)
+		// When the clip ends (it stopped while on): rewind, stop, and mark the area visited.
+		if (on && !audio.isPlaying)
 		{
 			audio.Stop();
 			audio.time = 0;
