@@ -30,10 +30,10 @@ public class OnTriggerTransparent : MonoBehaviour
 		{inside=false;		 
 	     triggerOn=false;		 
 		}	
-		if(inside==true && trans==false)
+		if(inside==true && alpha > limteAlpha)
 		GoTransparent();
 		
-		if(inside==false && trans==true)
+		if(inside==false && alpha < 1)
 		GoOpaque();
 		}
 		
