@@ -55,6 +55,29 @@ public class PathfindingTests
 		Scenes.Generator.connectDiagonalNeighbour = true;
 		Play.Run("frames 1");
 		Assert.Equal(8, Cell(4, 8).neighbourNode.Length);
+
+		Scenes.Load("pathfinding", "Grid");
+		Scenes.Generator.area = new Area(-1, 0, 31, 20);
+		Scenes.Generator.erodeIteration = 0;
+		Play.Run("frames 1");
+		Assert.True(PathFinderC.IsWithinWalkableArea(new Vector3(0.5f, 1, 0.5f)));
+	}
+
+	[Theory]
+	[InlineData(1.5f)]
+	[InlineData(0.8f)]
+	public void GridOfCellsThatDoNotFitTheAreaExactlyStillLinksAndFindsEachCell(float gridSize)
+	{
+		Scenes.Load("pathfinding", "Grid");
+		Scenes.Generator.gridSize = gridSize;
+		Play.Run("frames 1");
+		Assert.Equal((int)Mathf.Ceil(30 / gridSize) * (int)Mathf.Ceil(20 / gridSize), NodeGeneratorC.GetNodeGraph().Length);
+		Vector3 point = new Vector3(4.5f, 1, 8.5f);
+		Node open = PathFinderC.GetNearestNode(point);
+		Assert.InRange(Mathf.Abs(open.pos.x - point.x), 0, gridSize / 2);
+		Assert.InRange(Mathf.Abs(open.pos.z - point.z), 0, gridSize / 2);
+		Assert.Equal(4, open.neighbourNode.Length);
+		Assert.All(open.neighbourNode, n => Assert.Equal(gridSize, Vector3.Distance(n.pos, open.pos), 3));
 	}
 
 	[Theory]
@@ -88,6 +111,12 @@ public class PathfindingTests
 		Assert.Empty(PathFinderC.GetNearestOccupiedANode(Island).neighboursList);
 		Assert.NotEqual(left.sectionID, PathFinderC.GetNearestOccupiedANode(Island).sectionID);
 		Assert.Equal(4, NodeGeneratorC.GetNodeGraphA().Length);
+
+		Scenes.Load("pathfinding", "AGrid");
+		Scenes.Generator.erodeIteration = 0;
+		Scenes.Generator.maxANodeSize = 2;
+		Play.Run("frames 1");
+		Assert.Equal(1, PathFinderC.GetNearestOccupiedANode(new Vector3(29.5f, 1, 0.5f)).width);
 	}
 
 	[Fact]
@@ -121,6 +150,30 @@ public class PathfindingTests
 	}
 
 	[Theory]
+	[InlineData("AGrid", 0.5f, 3, 4, 3)]
+	[InlineData("Line", 7, 12, 13, 12)]
+	public void StartAndGoalNearestOneNodeStillGetAPathAroundTheWall(string graph, float fromX, float fromZ, float toX, float toZ)
+	{
+		Play.Start("pathfinding", graph);
+		Play.Run("smoothing LOS");
+		Vector3 from = new Vector3(fromX, 0.5f, fromZ), to = new Vector3(toX, 0.5f, toZ);
+		List<Vector3> path = Request(from, to);
+		Assert.Equal(to, path.Last());
+		AssertClearOfWall(from, path);
+	}
+
+	[Fact]
+	public void LineGoalThatNoWaypointSeesGetsNoPath()
+	{
+		Play.Start("pathfinding", "Line");
+		GameObject fence = new GameObject("Fence");
+		fence.transform.position = new Vector3(21.5f, 1.5f, 10);
+		fence.transform.localScale = new Vector3(1, 3, 20);
+		fence.AddComponent<BoxCollider>();
+		Assert.Empty(Request(Start, Island));
+	}
+
+	[Theory]
 	[InlineData("Grid")]
 	[InlineData("AGrid")]
 	public void GoalOnAnotherIslandEndsOnTheStartsGroundOrNowhere(string graph)
@@ -129,6 +182,7 @@ public class PathfindingTests
 		Vector3 end = Request(Start, Island).Last();
 		Assert.InRange(end.x, 17, 19);
 		Assert.InRange(end.z, 10, 15);
+		Assert.InRange(Request(Start, new Vector3(30, 0.5f, 10)).Last().x, 17, 19);
 
 		Play.Run("cluster off");
 		Assert.Empty(Request(Start, Island));
@@ -165,6 +219,8 @@ public class PathfindingTests
 		Assert.Equal(4, meanLos.Count);
 		Assert.Equal(at(3, 3), meanLos[0]);
 		Assert.Equal(at(6, 10), meanLos[3]);
+		List<Vector3> firstLeg = PathSmoothing.SmoothPath(new List<Vector3>(corners), _PathSmoothing.MeanLOS).Take(5).ToList();
+		for (int i = 1; i < firstLeg.Count; i++) Assert.True(firstLeg[i].z >= firstLeg[i - 1].z, "back from " + firstLeg[i - 1] + " to " + firstLeg[i]);
 	}
 
 	[Fact]

@@ -78,10 +78,10 @@ public class PathFinderC : MonoBehaviour {
 		Area gridArea = NodeGeneratorC.GetGridArea();
 		float gridSize = NodeGeneratorC.GetGridSize();
 		bool[] walkableList = NodeGeneratorC.GetWalkableList();
-		int gridSizeX =  (int)(gridArea.widthZ/gridSize);
+		int gridSizeX =  (int)Mathf.Ceil(gridArea.widthZ/gridSize);
 		
-		if(point.x >= gridArea.startX && point.x <= gridArea.startX + gridArea.widthX && 
-			point.z >= gridArea.startZ && point.z <= gridArea.startZ + gridArea.widthZ )
+		if(point.x >= gridArea.startX && point.x < gridArea.startX + gridArea.widthX && 
+			point.z >= gridArea.startZ && point.z < gridArea.startZ + gridArea.widthZ )
 		{
 			int x = (int)((point.x - gridArea.startX) / gridSize);
 			int z = (int)((point.z - gridArea.startZ) / gridSize);
@@ -103,10 +103,10 @@ public class PathFinderC : MonoBehaviour {
 		Area gridArea = NodeGeneratorC.GetGridArea();
 		float gridSize = NodeGeneratorC.GetGridSize();
 		Node[] allNode = NodeGeneratorC.GetNodeGraph();
-		int gridSizeX =  (int)(gridArea.widthZ/gridSize);
+		int gridSizeX =  (int)Mathf.Ceil(gridArea.widthZ/gridSize);
 		
-		if(point.x >= gridArea.startX && point.x <= gridArea.startX + gridArea.widthX && 
-			point.z >= gridArea.startZ && point.z <= gridArea.startZ + gridArea.widthZ )
+		if(point.x >= gridArea.startX && point.x < gridArea.startX + gridArea.widthX && 
+			point.z >= gridArea.startZ && point.z < gridArea.startZ + gridArea.widthZ )
 		{
 			int x = (int)((point.x - gridArea.startX) / gridSize);
 			int z = (int)((point.z - gridArea.startZ) / gridSize);
@@ -133,18 +133,17 @@ public class PathFinderC : MonoBehaviour {
 		Area gridArea = NodeGeneratorC.GetGridArea();
 		float gridSize = NodeGeneratorC.GetGridSize();
 		Node[] allNode = NodeGeneratorC.GetNodeGraph();
-		int gridSizeX =  (int)(gridArea.widthZ/gridSize);
-		int gridSizeZ =  (int)(gridArea.widthX/gridSize);
+		int gridSizeX =  (int)Mathf.Ceil(gridArea.widthZ/gridSize);
+		int gridSizeZ =  (int)Mathf.Ceil(gridArea.widthX/gridSize);
 		
-		if(point.x >= gridArea.startX && point.x <= gridArea.startX + gridArea.widthX && 
-			point.z >= gridArea.startZ && point.z <= gridArea.startZ + gridArea.widthZ )
+		if(point.x >= gridArea.startX && point.x < gridArea.startX + gridArea.widthX && 
+			point.z >= gridArea.startZ && point.z < gridArea.startZ + gridArea.widthZ )
 		{
 			int x = (int)((point.x - gridArea.startX) / gridSize);
 			int z = (int)((point.z - gridArea.startZ) / gridSize);
 			int index = x*gridSizeX + z;
 			
-			// Assumes the point lies inside the area, so index is in range. A point on the far
-			// edge (x equal to startX+widthX) can still give an index one column past the end.
+			// The point lies inside the area, far edges excluded, so index is in range.
 			if(allNode[index].walkable == true)
 			{
 				return allNode[index];
@@ -191,7 +190,7 @@ public class PathFinderC : MonoBehaviour {
 		Area gridArea = NodeGeneratorC.GetGridArea();
 		float gridSize = NodeGeneratorC.GetGridSize();
 		Node[] allNode = NodeGeneratorC.GetNodeGraph();
-		int gridSizeZ =  (int)(gridArea.widthZ/gridSize);
+		int gridSizeZ =  (int)Mathf.Ceil(gridArea.widthZ/gridSize);
 		iteration = iteration *2;
 		// Moves ID to the top-left corner of the ring: back (iteration+1) columns and
 		// (iteration+1) rows, where iteration is already doubled here.
@@ -549,8 +548,9 @@ public class PathFinderC : MonoBehaviour {
 	
 	/// <summary>
 	/// Results are always delivered through callBack. A clear straight route gives a single-point
-	/// list at once, a start and goal in different sections with searchToNearestCluster off give an
-	/// empty list, and anything else is searched now or queued.
+	/// list at once, a start and goal in different sections with searchToNearestCluster off, or a
+	/// line-graph point that sees no waypoint, give an empty list, and anything else is searched now
+	/// or queued.
 	/// </summary>
 	public static void GetPath(Vector3 startPoint, Vector3 endPoint, SetPathCallback callBack)
 	{
@@ -596,6 +596,11 @@ public class PathFinderC : MonoBehaviour {
 		{
 			Node startNode = GetNearestNodeLine(startPoint);
 			Node endNode = GetNearestNodeLine(endPoint);
+			if(startNode == null || endNode == null)
+			{
+				callBack(new List<Vector3>());
+				return;
+			}
 			if(startNode.section != endNode.section)
 			{
 				if(pathFinder.searchToNearestCluster)
@@ -678,7 +683,7 @@ public class PathFinderC : MonoBehaviour {
 		ANode[] nodeGraphMacro = NodeGeneratorC.GetNodeGraphA();
 		ANode currentANode = startANode;
 		
-			while(true)
+			while(currentANode != endANode)
 			{
 				closeList.Add(currentANode);
 				currentANode.listState = _ListState.Close;
@@ -726,10 +731,11 @@ public class PathFinderC : MonoBehaviour {
 		if(pathFound)
 		{
 			// The path is built from goal to start and reversed later. It begins with the goal
-			// point and the nearest border node toward the parent. If the goal was never reached,
-			// this step runs with the last node expanded.
+			// point and, when the goal's block is not the start's, the nearest border node toward
+			// the parent.
 			completePath.Add(endPos);
-			completePath.Add(GetNearestNodeFromNeighbourANode(endPos,currentANode,currentANode.parent).pos);
+			if(currentANode.parent != null)
+				completePath.Add(GetNearestNodeFromNeighbourANode(endPos,currentANode,currentANode.parent).pos);
 			while(currentANode.parent != null)
 			{
 				int previousID = currentANode.ID;
@@ -821,7 +827,7 @@ public class PathFinderC : MonoBehaviour {
 		BinaryHeap.ResetList();
 		Node currentNode = start;
 		
-		while(true)
+		while(currentNode != end)
 		{
 			closeList.Add(currentNode);
 			currentNode.listState = _ListState.Close;

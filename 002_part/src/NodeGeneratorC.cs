@@ -108,10 +108,12 @@ public class NodeGeneratorC : MonoBehaviour
         float height = agentHeight / 2;
         RaycastHit hit=new RaycastHit();
 
-        // The float loops can step one cell fewer or more than the Ceil count when widthX or
-        // widthZ is not a clean multiple of gridSize, because of float rounding.
-        for (float x = area.startX; x < area.startX + area.widthX; x += gridSize)
-            for (float z = area.startZ ; z < area.startZ + area.widthZ; z += gridSize, index++)
+        // The loops count cells, not float sums of gridSize, so they make exactly the Ceil count
+        // whatever float rounding does.
+        for (int i = 0; i < Mathf.Ceil(area.widthX / gridSize); i++)
+            for (int j = 0; j < Mathf.Ceil(area.widthZ / gridSize); j++, index++)
+            {
+                float x = area.startX + i * gridSize, z = area.startZ + j * gridSize;
                 if (Physics.Raycast(new Vector3(x + gridSize / 2, 500, z + gridSize / 2), Vector3.down, out hit, Mathf.Infinity, walkableLayer))
                     nodeGraph[index] = new Node(new Vector3(x + gridSize / 2, hit.point.y + height, z + gridSize / 2), index);
                 else
@@ -121,6 +123,7 @@ public class NodeGeneratorC : MonoBehaviour
                     nodeGraph[index] = new Node(new Vector3(), index);
                     nodeGraph[index].walkable = false;
                 }
+            }
 
         float endT = Time.realtimeSinceStartup - startT;
         if (showDebugMessage) Debug.Log("generate " + index + " nodes, used " + endT+"seconds");
@@ -147,10 +150,9 @@ public class NodeGeneratorC : MonoBehaviour
         else maxDist = gridSize * 1.1f;
 
         startT = Time.realtimeSinceStartup;
-        // Truncated counts here and the Ceil count above differ when the area is not a multiple of
-        // gridSize; the neighbour index arithmetic below uses these values.
-        int width = (int)(area.widthX / gridSize);
-        int length = (int)(area.widthZ / gridSize);
+        // The same Ceil counts as the array above; the neighbour index arithmetic below uses them.
+        int width = (int)Mathf.Ceil(area.widthX / gridSize);
+        int length = (int)Mathf.Ceil(area.widthZ / gridSize);
         index = 0;
         foreach (Node node2 in nodeGraph)
         {
@@ -281,7 +283,7 @@ public class NodeGeneratorC : MonoBehaviour
 
                 while (true)
                 {
-                    if (s2 == 0) slopeY = (nodeGraph[p + 1].pos - nodeGraph[p].pos).normalized.y;
+                    if (s2 == 0 && p + 1 < nodeGraph.Length) slopeY = (nodeGraph[p + 1].pos - nodeGraph[p].pos).normalized.y;
                     s2++;
                     // Stops at the end of the current column so a block never wraps into the next
                     // one.
@@ -310,7 +312,7 @@ public class NodeGeneratorC : MonoBehaviour
                 {
                     // Rows are tested against the slope from the first cell to the cell one column
                     // over, and each later cell against the cell in the previous row.
-                    if (s3 == 0) slopeY = (nodeGraph[p + rowLength].pos - n.pos).normalized.y;
+                    if (s3 == 0 && p + rowLength < nodeGraph.Length) slopeY = (nodeGraph[p + rowLength].pos - n.pos).normalized.y;
                     s3++;
                     // Stops before a row that would run past the end of the array.
                     if ((p + s3 * rowLength) >= nodeGraph.Length) break;
@@ -534,8 +536,8 @@ public class NodeGeneratorC : MonoBehaviour
         // diagonal cells is also removed, thinning narrow diagonal steps.
         if (!connectDiagonalNeighbour)
         {
-            int width = (int)(area.widthX / gridSize);
-            int length = (int)(area.widthZ / gridSize);
+            int width = (int)Mathf.Ceil(area.widthX / gridSize);
+            int length = (int)Mathf.Ceil(area.widthZ / gridSize);
             for (int i = 0; i < nodeGraph.Length; i++)
             {
                 Node node = nodeGraph[i];
@@ -544,7 +546,7 @@ public class NodeGeneratorC : MonoBehaviour
                     int checker = 0;
                     if (i > length - 1 && i < length * width - length)
                     {
-                        if (i - length - 1 < nodeGraph.Length && nodeGraph[i - length - 1].walkable) checker++;
+                        if (i - length - 1 >= 0 && nodeGraph[i - length - 1].walkable) checker++;
                         if (i - length + 1 < nodeGraph.Length && nodeGraph[i - length + 1].walkable) checker++;
                         if (i + length - 1 < nodeGraph.Length && nodeGraph[i + length - 1].walkable) checker++;
                         if (i + length + 1 < nodeGraph.Length && nodeGraph[i + length + 1].walkable) checker++;
@@ -590,10 +592,9 @@ public class NodeGeneratorC : MonoBehaviour
     {
         int sum = 1;
         UnityScript.Lang.Array list = new UnityScript.Lang.Array();
-        // Needs at least one walkable node; if none exists this is null and setting its section
-        // fails.
+        // Null when no node is walkable; then there is nothing to number.
         Node n = GetUnsectionedNode();
-        n.section = sum;
+        if (!Object.Equals(n, null)) n.section = sum;
 
         while (!Object.Equals(n, null))
         {

@@ -149,8 +149,8 @@ public class PathSmoothing : MonoBehaviour
 			
 			Vector3 _d1 = (_p1 - _p2).normalized;
 			
-			_pathSm.Add (_p2 + _d1 * (gridSize * 2f));
 			_pathSm.Add (_p2 + _d1 * (gridSize * 1f));
+			_pathSm.Add (_p2 + _d1 * (gridSize * 2f));
 			
 		}
 		
