@@ -101,8 +101,11 @@ public class NodeGeneratorC : MonoBehaviour
     public void GenerateNode()
     {
         // Cell count rounds each side up, so a 50 by 50 area with gridSize 3 holds 17 * 17 = 289
-        // cells; index runs z fastest within each x column.
-        nodeGraph = new Node[(int)(Mathf.Ceil(area.widthX / gridSize) * Mathf.Ceil(area.widthZ / gridSize))];
+        // cells; index runs z fastest within each x column. The neighbour index arithmetic below
+        // uses the same counts.
+        int width = (int)Mathf.Ceil(area.widthX / gridSize);
+        int length = (int)Mathf.Ceil(area.widthZ / gridSize);
+        nodeGraph = new Node[width * length];
         float startT = Time.realtimeSinceStartup;
         int index = 0;
         float height = agentHeight / 2;
@@ -110,8 +113,8 @@ public class NodeGeneratorC : MonoBehaviour
 
         // The loops count cells, not float sums of gridSize, so they make exactly the Ceil count
         // whatever float rounding does.
-        for (int i = 0; i < Mathf.Ceil(area.widthX / gridSize); i++)
-            for (int j = 0; j < Mathf.Ceil(area.widthZ / gridSize); j++, index++)
+        for (int i = 0; i < width; i++)
+            for (int j = 0; j < length; j++, index++)
             {
                 float x = area.startX + i * gridSize, z = area.startZ + j * gridSize;
                 if (Physics.Raycast(new Vector3(x + gridSize / 2, 500, z + gridSize / 2), Vector3.down, out hit, Mathf.Infinity, walkableLayer))
@@ -150,9 +153,6 @@ public class NodeGeneratorC : MonoBehaviour
         else maxDist = gridSize * 1.1f;
 
         startT = Time.realtimeSinceStartup;
-        // The same Ceil counts as the array above; the neighbour index arithmetic below uses them.
-        int width = (int)Mathf.Ceil(area.widthX / gridSize);
-        int length = (int)Mathf.Ceil(area.widthZ / gridSize);
         index = 0;
         foreach (Node node2 in nodeGraph)
         {
