@@ -1,15 +1,9 @@
 using UnityEngine;
-using UnityScript.Lang;
 
 [System.Serializable]
 public class AnimMirror : MonoBehaviour
 {
-    public string currentAnimation;
-
-    public AnimMirror()
-    {
-        this.currentAnimation = "idle";
-    }
+    public string currentAnimation = "idle";
 
     /// <summary>
     /// Shift takes priority over the z, q, s and d keys; the Animation component needs clips named
@@ -17,17 +11,12 @@ public class AnimMirror : MonoBehaviour
     /// </summary>
     public virtual void Update()
     {
-        if (UnityEngine.Input.GetKey(KeyCode.LeftShift))
-            this.currentAnimation = "run";
-        else if (UnityEngine.Input.GetKey("z") || UnityEngine.Input.GetKey("q") || UnityEngine.Input.GetKey("d") || UnityEngine.Input.GetKey("s"))
-            this.currentAnimation = "walk";
+        if (Input.GetKey(KeyCode.LeftShift))
+            currentAnimation = "run";
+        else if (Input.GetKey("z") || Input.GetKey("q") || Input.GetKey("d") || Input.GetKey("s"))
+            currentAnimation = "walk";
         else
-            this.currentAnimation = "idle";
-        ((UnityEngine.Component)this).animation.CrossFade(this.currentAnimation);
-        return;
-    }
-
-    public virtual void Main()
-    {
+            currentAnimation = "idle";
+        animation.CrossFade(currentAnimation);
     }
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityScript.Lang;
 
 [System.Serializable]
 public class Animation_Emit : MonoBehaviour
@@ -16,13 +15,8 @@ public class Animation_Emit : MonoBehaviour
 
     public int limit4;
 
-    public Animation_Emit()
-    {
-    }
-
     public virtual void Start()
     {
-        return;
     }
 
     /// <summary>
@@ -31,22 +25,17 @@ public class Animation_Emit : MonoBehaviour
     /// </summary>
     public virtual void Update()
     {
-        this.cpt++;
-        if (this.cpt == this.limit1)
-            ((ParticleEmitter)this.fontaine.GetComponent(typeof(ParticleEmitter))).emit = false;
-        if (this.cpt == this.limit2)
-            ((ParticleEmitter)this.fontaine.GetComponent(typeof(ParticleEmitter))).emit = true;
-        if (this.cpt == this.limit3)
-            ((ParticleEmitter)this.fontaine.GetComponent(typeof(ParticleEmitter))).emit = false;
-        if (this.cpt == this.limit4)
+        cpt++;
+        if (cpt == limit1)
+            ((ParticleEmitter)fontaine.GetComponent(typeof(ParticleEmitter))).emit = false;
+        if (cpt == limit2)
+            ((ParticleEmitter)fontaine.GetComponent(typeof(ParticleEmitter))).emit = true;
+        if (cpt == limit3)
+            ((ParticleEmitter)fontaine.GetComponent(typeof(ParticleEmitter))).emit = false;
+        if (cpt == limit4)
         {
-            ((ParticleEmitter)this.fontaine.GetComponent(typeof(ParticleEmitter))).emit = true;
-            this.cpt = 0;
+            ((ParticleEmitter)fontaine.GetComponent(typeof(ParticleEmitter))).emit = true;
+            cpt = 0;
         }
-        return;
-    }
-
-    public virtual void Main()
-    {
     }
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityScript.Lang;
 
 [System.Serializable]
 public class CarreCam : MonoBehaviour
@@ -8,13 +7,8 @@ public class CarreCam : MonoBehaviour
 
     public GameObject perso;
 
-    public CarreCam()
-    {
-    }
-
     public virtual void Start()
     {
-        return;
     }
 
     /// <summary>
@@ -23,18 +17,9 @@ public class CarreCam : MonoBehaviour
     /// </summary>
     public virtual void Update()
     {
-        float persoX = this.perso.transform.position.x;
-        Vector3 camPos = this.carreCam.transform.position;
-        camPos.x = persoX;
-        this.carreCam.transform.position = camPos;
-        float persoZ = this.perso.transform.position.z + 5;
-        camPos = this.carreCam.transform.position;
-        camPos.z = persoZ;
-        this.carreCam.transform.position = camPos;
-        return;
-    }
-
-    public virtual void Main()
-    {
+        Vector3 camPos = carreCam.transform.position;
+        camPos.x = perso.transform.position.x;
+        camPos.z = perso.transform.position.z + 5;
+        carreCam.transform.position = camPos;
     }
 }

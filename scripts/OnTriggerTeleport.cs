@@ -17,8 +17,6 @@ public class OnTriggerTeleport : MonoBehaviour
     /// </summary>
     public void OnTriggerEnter(Collider other)
     {
-    Vector3 apres =perso.transform.position;
-    
     perso.GetComponent<ThirdPersonController>().enabled = false;
     
     perso.transform.position=destination.position;

@@ -66,19 +66,17 @@ public class OnclickComment : MonoBehaviour
 				vuOnce = true;
 			}
 		}
-		return;
 	}
 
 	public virtual void Update()
 	{
-		bool flag = true;
 		if (audio.isPlaying)
 		{
 			// Playback fraction from 0 to 1, e.g. 15 s into a 60 s clip gives 0.25.
 			soundRatio = audio.time / audio.clip.length;
 			((GUI_Intreface)menuMid.GetComponent(typeof(GUI_Intreface))).soundTime(soundRatio);
 		}
-		if (triggerOn == flag && !down)
+		if (triggerOn && !down)
 		{
 			GoDown();
 		}
@@ -86,7 +84,6 @@ public class OnclickComment : MonoBehaviour
 		{
 			biblioGo = false;
 		}
-		return;
 	}
 
 	public virtual void OnGUI()
@@ -95,28 +92,25 @@ public class OnclickComment : MonoBehaviour
 		if (biblioGo)
 		{
 			// With an 800 px high screen and hauteurBiblio 0.12, the box top is at 800 - 96 = 704.
-			GUI.Box(new Rect((float)Screen.width * 0.19f + 3, (float)Screen.height - (float)Screen.height * hauteurBiblio, Screen.width - (float)Screen.width * 0.19f + 3, 20), biblio, textBiblio);
+			GUI.Box(new Rect(Screen.width * 0.19f + 3, Screen.height - Screen.height * hauteurBiblio, Screen.width - Screen.width * 0.19f + 3, 20), biblio, textBiblio);
 		}
-		return;
 	}
 
 	public virtual void GoDown()
 	{
-		cubeCommentaire.transform.Translate(0, (0 - vitesse) * Time.deltaTime, 0);
+		cubeCommentaire.transform.Translate(0, -vitesse * Time.deltaTime, 0);
 		// The cube stops once y reaches limteBas or lower.
-		if (!(cubeCommentaire.transform.position.y > limteBas))
+		if (cubeCommentaire.transform.position.y <= limteBas)
 		{
 			triggerOn = false;
 			down = true;
 		}
-		return;
 	}
 
 	public virtual void stopComment()
 	{
 		audio.Stop();
 		audio.time = 0;
-		return;
 	}
 
 	public virtual void playOnFly(float soundRatio)
@@ -128,6 +122,5 @@ public class OnclickComment : MonoBehaviour
 			audio.time = soundRatio * audio.clip.length;
 			audio.Play();
 		}
-		return;
 	}
 }

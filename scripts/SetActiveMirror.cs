@@ -39,6 +39,5 @@ public class SetActiveMirror : MonoBehaviour
 		{
 			Perso.SetActive(false);
 		}
-		return;
 	}
 }

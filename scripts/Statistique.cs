@@ -25,7 +25,6 @@ public class Statistique : MonoBehaviour
 	public virtual void Start()
 	{
 		playedTime = 0;
-		return;
 	}
 
 	public virtual void Update()
@@ -34,12 +33,9 @@ public class Statistique : MonoBehaviour
 		// zero set in Start.
 		playedTime = Time.timeSinceLevelLoad;
 		// Example: 125 s gives "2" minutes and "5" seconds. Seconds are not zero-padded.
-		float num = playedTime / 60;
-		float num2 = playedTime % 60;
-		timeDisplayM = Mathf.FloorToInt(num).ToString();
-		timeDisplayS = Mathf.FloorToInt(num2).ToString();
+		timeDisplayM = Mathf.FloorToInt(playedTime / 60).ToString();
+		timeDisplayS = Mathf.FloorToInt(playedTime % 60).ToString();
 		((GUI_Intreface)guiInterface.GetComponent(typeof(GUI_Intreface))).variableStat(timeDisplayM, timeDisplayS, nbZoneVisite, nbCommentEcoute, nbCaillois);
-		return;
 	}
 
 	public virtual void incrZone()
@@ -48,7 +44,6 @@ public class Statistique : MonoBehaviour
 		{
 			nbZoneVisite++;
 		}
-		return;
 	}
 
 	public virtual void incrComment()
@@ -57,12 +52,10 @@ public class Statistique : MonoBehaviour
 		{
 			nbCommentEcoute++;
 		}
-		return;
 	}
 
 	public virtual void incrCaillois()
 	{
 		nbCaillois++;
-		return;
 	}
 }

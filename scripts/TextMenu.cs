@@ -45,13 +45,11 @@ public class TextMenu : MonoBehaviour
 	public virtual void OnMouseEnter()
 	{
 		texte.renderer.material.color = Color.red;
-		return;
 	}
 
 	public virtual void OnMouseExit()
 	{
 		texte.renderer.material.color = Color.black;
-		return;
 	}
 
 	public virtual void OnMouseUp()
@@ -118,7 +116,6 @@ public class TextMenu : MonoBehaviour
 		{
 			Application.Quit();
 		}
-		return;
 	}
 
 	/// <summary>
@@ -131,7 +128,6 @@ public class TextMenu : MonoBehaviour
 		{
 			((TextMenu)pages[i].GetComponent(typeof(TextMenu))).hide();
 		}
-		return;
 	}
 
 	public virtual void hide()
@@ -140,6 +136,5 @@ public class TextMenu : MonoBehaviour
 		page2.SetActive(false);
 		next.SetActive(false);
 		prev.SetActive(false);
-		return;
 	}
 }

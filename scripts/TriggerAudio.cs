@@ -44,24 +44,21 @@ public class TriggerAudio : MonoBehaviour
 	/// </summary>
 	public virtual void OnTriggerEnter()
 	{
-		if (!(audio.time < 6))
+		if (audio.time >= 6)
 		{
 			audio.time -= 5;
 		}
-		return;
 	}
 
 	public virtual void OnTriggerStay()
 	{
 		// Set by OnTriggerStay each physics step and cleared on exit.
 		inside = true;
-		return;
 	}
 
 	public virtual void OnTriggerExit()
 	{
 		inside = false;
-		return;
 	}
 
 	public virtual void Update()
@@ -144,7 +141,6 @@ public class TriggerAudio : MonoBehaviour
 				((GUI_Intreface)menuMid.GetComponent(typeof(GUI_Intreface))).stat = false;
 			}
 		}
-		return;
 	}
 
 	public virtual void commentaireGO()
@@ -153,7 +149,6 @@ public class TriggerAudio : MonoBehaviour
 		{
 			commentOn = true;
 		}
-		return;
 	}
 
 	public virtual void texteGO()
@@ -163,7 +158,6 @@ public class TriggerAudio : MonoBehaviour
 		{
 			commentOn = false;
 		}
-		return;
 	}
 
 	public virtual void playOnFly(float soundRatio)
@@ -174,7 +168,6 @@ public class TriggerAudio : MonoBehaviour
 			audio.Play();
 			on = true;
 		}
-		return;
 	}
 
 	/// <summary>
@@ -188,7 +181,6 @@ public class TriggerAudio : MonoBehaviour
 			on = false;
 			cailloisOn = true;
 		}
-		return;
 	}
 
 	public virtual void playPourCaillois()
@@ -199,7 +191,6 @@ public class TriggerAudio : MonoBehaviour
 			on = true;
 			cailloisOn = false;
 		}
-		return;
 	}
 
 	public virtual void textPause()
@@ -211,6 +202,5 @@ public class TriggerAudio : MonoBehaviour
 			on = false;
 			lecture = false;
 		}
-		return;
 	}
 }
