@@ -1,21 +1,23 @@
+using System.Collections.Generic;
+using UnityEngine;
+
 [System.Serializable]
-public class BinaryHeap : UnityEngine.MonoBehaviour
+public class BinaryHeap : MonoBehaviour
 {
     /// <summary>
     /// This single static array is shared by every BinaryHeap instance and by all the list methods.
     /// Mixing searches corrupts the ordering unless ResetList runs first.
     /// </summary>
-    [System.NonSerialized]
     private static UnityScript.Lang.Array heapF = new UnityScript.Lang.Array();
 
     // Update is called once per frame
     public virtual void Update()
     {
         // Clicks insert random values and pop the root, so the heap can be exercised in the scene.
-        if (UnityEngine.Input.GetMouseButtonDown(0))
-            InsertToHeap(UnityEngine.Random.Range(0, 99));
+        if (Input.GetMouseButtonDown(0))
+            InsertToHeap(Random.Range(0, 99));
 
-        if (UnityEngine.Input.GetMouseButtonDown(1) && heapF.length > 0)
+        if (Input.GetMouseButtonDown(1) && heapF.length > 0)
             RemoveFromHeap(0);
     }
 
@@ -53,7 +55,7 @@ public class BinaryHeap : UnityEngine.MonoBehaviour
             }
         }
 
-        UnityEngine.Debug.Log(heapF);
+        Debug.Log(heapF);
     }
 
     /// <summary>
@@ -110,7 +112,7 @@ public class BinaryHeap : UnityEngine.MonoBehaviour
             }
         }
 
-        UnityEngine.Debug.Log(heapF);
+        Debug.Log(heapF);
     }
 
     /// <summary>
@@ -118,7 +120,7 @@ public class BinaryHeap : UnityEngine.MonoBehaviour
     /// must already have appended the node for val to nodeList, so both arrays have the same
     /// length.
     /// </summary>
-    public static System.Collections.Generic.List<Node> InsertToList(System.Collections.Generic.List<Node> nodeList, float val)
+    public static List<Node> InsertToList(List<Node> nodeList, float val)
     {
         heapF.Add(val);
 
@@ -139,13 +141,7 @@ public class BinaryHeap : UnityEngine.MonoBehaviour
                 heapF[pos] = heapF[parent];
                 heapF[parent] = temp;
 
-                object obj = nodeList[pos];
-
-                // Elements that are not already a Node are converted through the Boo runtime
-                // before the swap.
-                if (!(obj is Node)) obj = Boo.Lang.Runtime.RuntimeServices.Coerce(obj, typeof (Node));
-
-                var tempNode = (Node) obj;
+                var tempNode = nodeList[pos];
                 // Every cost swap is mirrored in nodeList so each index still pairs a node with
                 // its cost.
                 nodeList[pos] = nodeList[parent];
@@ -166,7 +162,7 @@ public class BinaryHeap : UnityEngine.MonoBehaviour
     /// Only the cost's last slot is removed here. The caller must move or drop the matching last
     /// node in nodeList, or the two arrays fall out of step.
     /// </summary>
-    public static System.Collections.Generic.List<Node> RemoveFromList(System.Collections.Generic.List<Node> nodeList, int pos)
+    public static List<Node> RemoveFromList(List<Node> nodeList, int pos)
     {
         heapF[pos] = heapF[heapF.length - 1];
         heapF.RemoveAt(heapF.length - 1);
@@ -201,11 +197,7 @@ public class BinaryHeap : UnityEngine.MonoBehaviour
                     heapF[child] = temp;
 
                     // This mirrors the cost swap so each node stays paired with its cost.
-                    object obj = nodeList[pos];
-
-                    if (!(obj is Node)) obj = Boo.Lang.Runtime.RuntimeServices.Coerce(obj, typeof (Node));
-
-                    var tempNode = (Node) obj;
+                    var tempNode = nodeList[pos];
                     nodeList[pos] = nodeList[child];
                     nodeList[child] = tempNode;
 
@@ -228,7 +220,7 @@ public class BinaryHeap : UnityEngine.MonoBehaviour
     /// <summary>
     /// Same as InsertToList but for ANode lists, and it shares the same heapF.
     /// </summary>
-    public static System.Collections.Generic.List<ANode> InsertToListA(System.Collections.Generic.List<ANode> nodeList, float val)
+    public static List<ANode> InsertToListA(List<ANode> nodeList, float val)
     {
         heapF.Add(val);
 
@@ -247,11 +239,7 @@ public class BinaryHeap : UnityEngine.MonoBehaviour
                 heapF[pos] = heapF[parent];
                 heapF[parent] = temp;
 
-                object obj = nodeList[pos];
-
-                if (!(obj is ANode)) obj = Boo.Lang.Runtime.RuntimeServices.Coerce(obj, typeof (ANode));
-
-                var tempNode = (ANode) obj;
+                var tempNode = nodeList[pos];
                 nodeList[pos] = nodeList[parent];
                 nodeList[parent] = tempNode;
 
@@ -269,7 +257,7 @@ public class BinaryHeap : UnityEngine.MonoBehaviour
     /// <summary>
     /// Same as RemoveFromList but for ANode lists, with the same pairing rule for the last element.
     /// </summary>
-    public static System.Collections.Generic.List<ANode> RemoveFromListA(System.Collections.Generic.List<ANode> nodeList, int pos)
+    public static List<ANode> RemoveFromListA(List<ANode> nodeList, int pos)
     {
         heapF[pos] = heapF[heapF.length - 1];
         heapF.RemoveAt(heapF.length - 1);
@@ -303,11 +291,7 @@ public class BinaryHeap : UnityEngine.MonoBehaviour
                     heapF[pos] = heapF[child];
                     heapF[child] = temp;
 
-                    object obj = nodeList[pos];
-
-                    if (!(obj is ANode)) obj = Boo.Lang.Runtime.RuntimeServices.Coerce(obj, typeof (ANode));
-
-                    var tempNode = (ANode) obj;
+                    var tempNode = nodeList[pos];
                     nodeList[pos] = nodeList[child];
                     nodeList[child] = tempNode;
 

@@ -75,8 +75,8 @@ public class PathSmoothing : MonoBehaviour
 
 		while (i + 2 < p.Count) {
 			isOld = false;
-			_si = (Vector3)p [i];
-			_sii = (Vector3)p [i + 2];
+			_si = p [i];
+			_sii = p [i + 2];
 				
 			Vector3 _d = _sii - _si;
 			RaycastHit hit = new RaycastHit ();
@@ -140,12 +140,12 @@ public class PathSmoothing : MonoBehaviour
 		List<Vector3> _pathSm = new List<Vector3> ();
 		_pathSm.Add (p [0]);
 		
-		float _d = Vector3.Distance ((Vector3)p [0], (Vector3)p [1]);
+		float _d = Vector3.Distance (p [0], p [1]);
 		
 		if (_d > (gridSize * 2f)) {
 
-			Vector3 _p1 = (Vector3)p [1];
-			Vector3 _p2 = (Vector3)p [0];
+			Vector3 _p1 = p [1];
+			Vector3 _p2 = p [0];
 			
 			Vector3 _d1 = (_p1 - _p2).normalized;
 			
@@ -155,9 +155,9 @@ public class PathSmoothing : MonoBehaviour
 		}
 		
 		for (int i = 1; i < p.Count - 1; i ++) {
-			Vector3 _p1 = (Vector3)p [i - 1];
-			Vector3 _p2 = (Vector3)p [i];
-			Vector3 _p3 = (Vector3)p [i + 1];
+			Vector3 _p1 = p [i - 1];
+			Vector3 _p2 = p [i];
+			Vector3 _p3 = p [i + 1];
 			
 			float _nd1 = Vector3.Distance (_p2, _p1);
 			float _nd2 = Vector3.Distance (_p2, _p3);
@@ -189,7 +189,7 @@ public class PathSmoothing : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Works on a builtin copy and returns a new list; the endpoints never change, and each point
+	/// Works on an array copy and returns a new list; the endpoints never change, and each point
 	/// is averaged with neighbours already smoothed earlier in the loop.
 	/// </summary>
 	public static List<Vector3> WeightedMeanSmoothPath5 (List<Vector3> path)

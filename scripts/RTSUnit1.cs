@@ -1,7 +1,10 @@
+using System.Collections.Generic;
+using UnityEngine;
+
 [System.Serializable]
-public class RTSUnit1 : UnityEngine.MonoBehaviour
+public class RTSUnit1 : MonoBehaviour
 {
-    public UnityEngine.GameObject pointCursor;
+    public GameObject pointCursor;
 
     // This is the character's movement speed
     public float moveSpeed = 5;
@@ -11,49 +14,49 @@ public class RTSUnit1 : UnityEngine.MonoBehaviour
     public float agentHeight = 1;
 
     // Our character's final path
-    private System.Collections.Generic.List<UnityEngine.Vector3> path = new System.Collections.Generic.List<UnityEngine.Vector3>();
+    private List<Vector3> path = new List<Vector3>();
 
     // Animations we will use to make our movements look more believable
-    public UnityEngine.AnimationClip idleAnimation;
-    public UnityEngine.AnimationClip walkAnimation;
-    public UnityEngine.AnimationClip runAnimation;
+    public AnimationClip idleAnimation;
+    public AnimationClip walkAnimation;
+    public AnimationClip runAnimation;
 
     // A reference to our animation component
-    private UnityEngine.Animation _animation;
+    private Animation _animation;
 
     // Should we show our gizmos?
     public bool showGizmo;
 
     // What color? Tinker around with this until you find a color that suits your map design
-    private UnityEngine.Color gizmoColor;
+    private Color gizmoColor;
 
     public virtual void Awake()
     {
-        _animation = (UnityEngine.Animation) gameObject.GetComponent(typeof(UnityEngine.Animation));
+        _animation = (Animation) gameObject.GetComponent(typeof(Animation));
 
         // Unity objects overload bool conversion, so a missing Animation component tests false
         // here and every animation call below is skipped.
-        if (!(bool) _animation)
-            UnityEngine.Debug.Log("The character you would like to control doesn't have animations. Moving her might look weird.");
+        if (!_animation)
+            Debug.Log("The character you would like to control doesn't have animations. Moving her might look weird.");
 
-        if (!(bool) idleAnimation)
+        if (!idleAnimation)
         {
             // Any one missing clip disables all animation, because Update crossfades to idle and
             // run clips by name without checking each clip.
             _animation = null;
-            UnityEngine.Debug.Log("No idle animation found. Turning off animations.");
+            Debug.Log("No idle animation found. Turning off animations.");
         }
 
-        if (!(bool) walkAnimation)
+        if (!walkAnimation)
         {
             _animation = null;
-            UnityEngine.Debug.Log("No walk animation found. Turning off animations.");
+            Debug.Log("No walk animation found. Turning off animations.");
         }
 
-        if (!(bool) runAnimation)
+        if (!runAnimation)
         {
             _animation = null;
-            UnityEngine.Debug.Log("No run animation found. Turning off animations.");
+            Debug.Log("No run animation found. Turning off animations.");
         }
     }
 
@@ -61,7 +64,7 @@ public class RTSUnit1 : UnityEngine.MonoBehaviour
     {
         // Color components are clamped to the 0..1 range when drawn, so 255 on red shows as full
         // red.
-        gizmoColor = new UnityEngine.Color(255f, 0f, 0f, 1f);
+        gizmoColor = new Color(255f, 0f, 0f, 1f);
     }
 
     // Is the user trying to move the character?
@@ -69,69 +72,69 @@ public class RTSUnit1 : UnityEngine.MonoBehaviour
     {
         // GET INPUT //
         // When the user clicks the left mouse button
-        if (UnityEngine.Input.GetMouseButtonDown(0))
+        if (Input.GetMouseButtonDown(0))
         {
             // Fire a ray from the camera at the present position of the mouse cursor
-            UnityEngine.Ray ray = UnityEngine.Camera.main.ScreenPointToRay(UnityEngine.Input.mousePosition);
+            Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 
             // Check if we hit something
-            UnityEngine.RaycastHit hit = new UnityEngine.RaycastHit();
+            RaycastHit hit = new RaycastHit();
             // A click that hits no collider leaves the current path unchanged.
-            if (UnityEngine.Physics.Raycast(ray, out hit, UnityEngine.Mathf.Infinity))
+            if (Physics.Raycast(ray, out hit, Mathf.Infinity))
             {
                 // Start searching for the best path to the clicked location
-                SearchPath(hit.point + new UnityEngine.Vector3(0, agentHeight / 2f, 0));
+                SearchPath(hit.point + new Vector3(0, agentHeight / 2f, 0));
             }
         }
 
         // MOVE THE CHARACTER //
-        UnityEngine.Vector3 waypoint = new UnityEngine.Vector3();
+        Vector3 waypoint = new Vector3();
 
         // If we have a path to move along
         if (path.Count > 0)
         {
             // Convert our next destination to a Vector 3
-            waypoint = (UnityEngine.Vector3) path[0];
+            waypoint = path[0];
 
             // Check if we need to rotate
-            UnityEngine.Vector3 dir = waypoint - transform.position;
+            Vector3 dir = waypoint - transform.position;
             // LookRotation needs a non-zero vector; this skips turning when the unit already
             // stands exactly on the waypoint.
-            if (dir != UnityEngine.Vector3.zero)
+            if (dir != Vector3.zero)
             {
                 // Get the rotation we need to achieve to rotate to the point
-                var rot = UnityEngine.Quaternion.LookRotation(dir);
+                var rot = Quaternion.LookRotation(dir);
 
                 // Rotate over time (instead of instantly) according to how far the character is from the point she is heading towards
-                transform.rotation = UnityEngine.Quaternion.Slerp(transform.rotation, rot, UnityEngine.Time.deltaTime * 15);
+                transform.rotation = Quaternion.Slerp(transform.rotation, rot, Time.deltaTime * 15);
             }
 
             // Calculate the distance between the character's current position and the point
-            var distance = UnityEngine.Vector3.Distance(transform.position, waypoint);
+            var distance = Vector3.Distance(transform.position, waypoint);
 
             // Play run animation
-            if ((bool) _animation)
+            if (_animation)
                 _animation.CrossFade(runAnimation.name);
 
             // Move in a straight line towards the destination
             var direction = (waypoint - transform.position).normalized;
             // Clamping the step to the remaining distance stops the unit overshooting. At speed 5
             // and 0.02 s per frame the step is 0.1, so a waypoint 0.04 away gets a 0.04 step.
-            transform.Translate(direction * UnityEngine.Mathf.Min(distance, moveSpeed * UnityEngine.Time.deltaTime),
-                UnityEngine.Space.World);
+            transform.Translate(direction * Mathf.Min(distance, moveSpeed * Time.deltaTime),
+                Space.World);
 
             // If we're at the destination, pop it off the path and move to the next destination (if available)
-            if (UnityEngine.Vector3.Distance(transform.position, waypoint) < 0.1f)
+            if (Vector3.Distance(transform.position, waypoint) < 0.1f)
                 path.RemoveAt(0);
         }
 
         // Stop animation when we're close to our final destination
-        if (UnityEngine.Vector3.Distance(transform.position, waypoint) < 0.1f && (bool) _animation)
+        if (Vector3.Distance(transform.position, waypoint) < 0.1f && _animation)
             _animation.CrossFade(idleAnimation.name);
     }
 
     // Start searching for the best path to the user's intended destination
-    public virtual void SearchPath(UnityEngine.Vector3 point)
+    public virtual void SearchPath(Vector3 point)
     {
         // The path arrives later through SetPath, so the unit keeps following its old path until
         // the callback replaces it.
@@ -139,7 +142,7 @@ public class RTSUnit1 : UnityEngine.MonoBehaviour
     }
 
     //  Setter delegate callback
-    public virtual void SetPath(System.Collections.Generic.List<UnityEngine.Vector3> p)
+    public virtual void SetPath(List<Vector3> p)
     {
         // The array is stored as given, and Update then removes reached waypoints from it.
         path = p;
@@ -149,15 +152,15 @@ public class RTSUnit1 : UnityEngine.MonoBehaviour
     public virtual void OnDrawGizmos()
     {
         // A null check is needed because SetPath may store whatever the path search passes back.
-        if (showGizmo && !object.ReferenceEquals(path, null) && path.Count > 0)
+        if (showGizmo && path != null && path.Count > 0)
         {
-            UnityEngine.Gizmos.color = gizmoColor;
+            Gizmos.color = gizmoColor;
             // The first segment runs from the unit to the next waypoint, and the rest join
             // consecutive waypoints.
-            UnityEngine.Gizmos.DrawLine(transform.position, (UnityEngine.Vector3) path[0]);
+            Gizmos.DrawLine(transform.position, path[0]);
 
             for (var i = 1; i < path.Count; ++i)
-                UnityEngine.Gizmos.DrawLine((UnityEngine.Vector3) path[i - 1], (UnityEngine.Vector3) path[i]);
+                Gizmos.DrawLine(path[i - 1], path[i]);
         }
     }
 
