@@ -27,7 +27,6 @@ public class NodeGeneratorC : MonoBehaviour
     Node[] nodeGraph = null;
     bool[] walkableList = null;
     Color[] sectionColor = null;
-    [System.NonSerialized]
     public static NodeGeneratorC nodeGenerator = null;
     ANode[] nodeGraphMacro = null;
     public bool showGizmo = false;
@@ -160,50 +159,48 @@ public class NodeGeneratorC : MonoBehaviour
             {
                 UnityScript.Lang.Array neighbourList = new UnityScript.Lang.Array();
                 UnityScript.Lang.Array costList = new UnityScript.Lang.Array();
-                Node [] neighbourArray = new Node[8];
-
                 UnityScript.Lang.Array tempList = new UnityScript.Lang.Array();
-                int _c = node2.ID;
+                int id = node2.ID;
                 // The ID is the flat index, with length cells per column; this branch covers inner
                 // columns, so the cell in front and behind by length exists in the array.
-                if (_c > length - 1 && _c < length*width-length)
+                if (id > length - 1 && id < length*width-length)
                 {
                     // Offsets of plus or minus 1 can wrap to the neighbouring column at a column
                     // edge; the distance check below drops such wrapped cells because they lie far
                     // away horizontally.
-                    if(_c!=length)tempList.Add(nodeGraph[_c - length - 1]);
-                    tempList.Add(nodeGraph[_c - length]);
-                    tempList.Add(nodeGraph[_c - length + 1]);
-                    tempList.Add(nodeGraph[_c - 1]);
-                    tempList.Add(nodeGraph[_c + 1]);
-                    tempList.Add(nodeGraph[_c + length - 1]);
-                    tempList.Add(nodeGraph[_c + length]);
-                    if (_c!= length * width - length-1) tempList.Add(nodeGraph[_c + length + 1]);
+                    if(id!=length)tempList.Add(nodeGraph[id - length - 1]);
+                    tempList.Add(nodeGraph[id - length]);
+                    tempList.Add(nodeGraph[id - length + 1]);
+                    tempList.Add(nodeGraph[id - 1]);
+                    tempList.Add(nodeGraph[id + 1]);
+                    tempList.Add(nodeGraph[id + length - 1]);
+                    tempList.Add(nodeGraph[id + length]);
+                    if (id!= length * width - length-1) tempList.Add(nodeGraph[id + length + 1]);
                 }
-                else if (_c <= length - 1)
+                else if (id <= length - 1)
                 {
-                    if (_c !=0) tempList.Add(nodeGraph[_c - 1]);
-                    if (nodeGraph.Length > _c + 1) tempList.Add(nodeGraph[_c + 1]);
+                    if (id !=0) tempList.Add(nodeGraph[id - 1]);
+                    if (nodeGraph.Length > id + 1) tempList.Add(nodeGraph[id + 1]);
                     if (width > 0)
                     {
-                        if (nodeGraph.Length > _c + length - 1) tempList.Add(nodeGraph[_c + length - 1]);
-                        if (nodeGraph.Length > _c + length) tempList.Add(nodeGraph[_c + length]);
-                        if (nodeGraph.Length > _c + length + 1) tempList.Add(nodeGraph[_c + length + 1]);
+                        if (nodeGraph.Length > id + length - 1) tempList.Add(nodeGraph[id + length - 1]);
+                        if (nodeGraph.Length > id + length) tempList.Add(nodeGraph[id + length]);
+                        if (nodeGraph.Length > id + length + 1) tempList.Add(nodeGraph[id + length + 1]);
                     }
                 }
-                else if (_c >= length * width - length)
+                else if (id >= length * width - length)
                 {
-                    tempList.Add(nodeGraph[_c - 1]);
-                    if (_c != length * width - 1) tempList.Add(nodeGraph[_c + 1]);
-                    tempList.Add(nodeGraph[_c - length - 1]);
-                    tempList.Add(nodeGraph[_c - length]);
-                    tempList.Add(nodeGraph[_c - length + 1]);
+                    tempList.Add(nodeGraph[id - 1]);
+                    if (id != length * width - 1) tempList.Add(nodeGraph[id + 1]);
+                    tempList.Add(nodeGraph[id - length - 1]);
+                    tempList.Add(nodeGraph[id - length]);
+                    tempList.Add(nodeGraph[id - length + 1]);
                 }
 
-                neighbourArray = (Node[])tempList.ToBuiltin(typeof(Node));
+                Node[] neighbourArray = (Node[])tempList.ToBuiltin(typeof(Node));
 
                 foreach (Node node in neighbourArray)
-                    if (!Object.Equals(node, null)&&node.walkable)
+                    if (node != null && node.walkable)
                     {
                         dist = GetHorizontalDistance(nodeGraph[index].pos, node.pos);
                         // A link needs all three: within the horizontal limit, no walkable-layer
@@ -299,7 +296,7 @@ public class NodeGeneratorC : MonoBehaviour
                                 s1++;
                                 // Caps the run length at maxANodeSize cells; the row growth below
                                 // has the same cap.
-                                if (!(s2 < maxANodeSize)) break;
+                                if (s2 >= maxANodeSize) break;
                             }
                             else break;
                         }
@@ -350,7 +347,7 @@ public class NodeGeneratorC : MonoBehaviour
                     {
                         foreach (Node n2 in temp)
                             tempNodeList.Add(n2);
-                        if (!(s3 < maxANodeSize)) break;
+                        if (s3 >= maxANodeSize) break;
                     }
                     else break;
                 }
@@ -373,8 +370,8 @@ public class NodeGeneratorC : MonoBehaviour
 
         foreach (ANode an in nodeGraphMacro)
         {
-            UnityScript.Lang.Array list1 = new UnityScript.Lang.Array();
-            UnityScript.Lang.Array list4 = new UnityScript.Lang.Array();
+            UnityScript.Lang.Array neighbourANodes = new UnityScript.Lang.Array();
+            UnityScript.Lang.Array borderNodes = new UnityScript.Lang.Array();
             UnityScript.Lang.Array boundaryList = new UnityScript.Lang.Array();
 
             foreach (Node n in an.allNodesList)
@@ -385,19 +382,20 @@ public class NodeGeneratorC : MonoBehaviour
                 foreach (Node n2 in n.neighbourNode)
                     if (n2.aNodeID != an.ID)
                     {
-                        // Each border cell records which other blocks it touches; list4 gathers
-                        // those border cells and list1 the distinct neighbour blocks.
+                        // Each border cell records which other blocks it touches; borderNodes
+                        // gathers those border cells and neighbourANodes the distinct neighbour
+                        // blocks.
                         if (!DoesArrayContainsElement(n.neighbourANodeID, n2.aNodeID)) n.neighbourANodeID.Add(n2.aNodeID);
-                        if (!DoesArrayContainsElement(list4, n)) list4.Add(n);
-                        if (!DoesArrayContainsElement(list1, nodeGraphMacro[n2.aNodeID])) list1.Add(nodeGraphMacro[n2.aNodeID]);
+                        if (!DoesArrayContainsElement(borderNodes, n)) borderNodes.Add(n);
+                        if (!DoesArrayContainsElement(neighbourANodes, nodeGraphMacro[n2.aNodeID])) neighbourANodes.Add(nodeGraphMacro[n2.aNodeID]);
                     }
             }
 
-            for (int a = 0; a < list1.length; a++)
+            for (int a = 0; a < neighbourANodes.length; a++)
             {
                 UnityScript.Lang.Array bList = new UnityScript.Lang.Array();
-                ANode n2 = (ANode)list1[a];
-                foreach(Node n in list4)
+                ANode n2 = (ANode)neighbourANodes[a];
+                foreach(Node n in borderNodes)
                     if (DoesArrayContainsElement(n.neighbourANodeID,n2.ID))
                         bList.Add(n);
 
@@ -452,7 +450,7 @@ public class NodeGeneratorC : MonoBehaviour
                     boundaryList.Add(bList);
             }
             an.pos /= an.allNodesList.Length;
-            an.neighboursList = (ANode[])list1.ToBuiltin(typeof(ANode));
+            an.neighboursList = (ANode[])neighbourANodes.ToBuiltin(typeof(ANode));
             foreach (UnityScript.Lang.Array l in boundaryList)
             {
                 Node[] n = (Node[])l.ToBuiltin(typeof(Node));
@@ -594,9 +592,9 @@ public class NodeGeneratorC : MonoBehaviour
         UnityScript.Lang.Array list = new UnityScript.Lang.Array();
         // Null when no node is walkable; then there is nothing to number.
         Node n = GetUnsectionedNode();
-        if (!Object.Equals(n, null)) n.section = sum;
+        if (n != null) n.section = sum;
 
-        while (!Object.Equals(n, null))
+        while (n != null)
         {
             foreach (Node n2 in n.neighbourNode)
                 if (n2.section == 0 && n2.walkable)
@@ -611,10 +609,10 @@ public class NodeGeneratorC : MonoBehaviour
             }
             else
                 n = null;
-            if (Object.Equals(n, null))
+            if (n == null)
             {
                 n = GetUnsectionedNode();
-                if (!Object.Equals(n, null))
+                if (n != null)
                 {
                     sum++;
                     n.section = sum;
@@ -744,12 +742,12 @@ public class NodeGeneratorC : MonoBehaviour
             // Draws the sampled area as a flat box at height zero.
             Gizmos.DrawWireCube(new Vector3(centerX, 0, centerZ), new Vector3(area.widthX, 0, area.widthZ));
 
-            if (!Object.Equals(nodeGraph, null))
+            if (nodeGraph != null)
                 foreach (Node node in nodeGraph)
                 {
-                    if (!Object.Equals(node,null)&&node.walkable && node.section >= 0)
+                    if (node != null && node.walkable && node.section >= 0)
                     {
-                        if (!Object.Equals(sectionColor, null))
+                        if (sectionColor != null)
                             Gizmos.color = sectionColor[node.section-1];
                         if (graphType == _GraphType.Grid)
                             Gizmos.DrawWireCube(node.pos + new Vector3(0, - agentHeight / 2, 0), new Vector3(gridSize, 0, gridSize));
@@ -762,7 +760,7 @@ public class NodeGeneratorC : MonoBehaviour
                         }
                     }                       
                 }
-            if (!Object.Equals(nodeGraphMacro, null)&&nodeGraphMacro.Length>0)
+            if (nodeGraphMacro != null && nodeGraphMacro.Length>0)
             {
                 foreach (ANode node in nodeGraphMacro)
                 {
