@@ -78,7 +78,7 @@ public class PathFinderC : MonoBehaviour {
 		Area gridArea = NodeGeneratorC.GetGridArea();
 		float gridSize = NodeGeneratorC.GetGridSize();
 		bool[] walkableList = NodeGeneratorC.GetWalkableList();
-		int gridSizeX =  (int)Mathf.Ceil(gridArea.widthZ/gridSize);
+		int gridSizeZ =  (int)Mathf.Ceil(gridArea.widthZ/gridSize);
 		
 		if(point.x >= gridArea.startX && point.x < gridArea.startX + gridArea.widthX && 
 			point.z >= gridArea.startZ && point.z < gridArea.startZ + gridArea.widthZ )
@@ -88,7 +88,7 @@ public class PathFinderC : MonoBehaviour {
 			// Cells are stored column by column along z, so the index is x times the cell count
 			// along z, plus z. With widthZ 10 and gridSize 1, the point (3.5, 0, 2.2) maps to
 			// 3*10+2 = 32.
-			int index = x*gridSizeX + z;
+			int index = x*gridSizeZ + z;
 			
 			if(index >= 0 && index < walkableList.Length && walkableList[index] == true)
 			{
@@ -103,14 +103,14 @@ public class PathFinderC : MonoBehaviour {
 		Area gridArea = NodeGeneratorC.GetGridArea();
 		float gridSize = NodeGeneratorC.GetGridSize();
 		Node[] allNode = NodeGeneratorC.GetNodeGraph();
-		int gridSizeX =  (int)Mathf.Ceil(gridArea.widthZ/gridSize);
+		int gridSizeZ =  (int)Mathf.Ceil(gridArea.widthZ/gridSize);
 		
 		if(point.x >= gridArea.startX && point.x < gridArea.startX + gridArea.widthX && 
 			point.z >= gridArea.startZ && point.z < gridArea.startZ + gridArea.widthZ )
 		{
 			int x = (int)((point.x - gridArea.startX) / gridSize);
 			int z = (int)((point.z - gridArea.startZ) / gridSize);
-			int index = x*gridSizeX + z;
+			int index = x*gridSizeZ + z;
 			
 			// point is a copy of the caller's struct, so this y assignment does not reach the
 			// caller.
@@ -133,15 +133,15 @@ public class PathFinderC : MonoBehaviour {
 		Area gridArea = NodeGeneratorC.GetGridArea();
 		float gridSize = NodeGeneratorC.GetGridSize();
 		Node[] allNode = NodeGeneratorC.GetNodeGraph();
-		int gridSizeX =  (int)Mathf.Ceil(gridArea.widthZ/gridSize);
-		int gridSizeZ =  (int)Mathf.Ceil(gridArea.widthX/gridSize);
+		int gridSizeZ =  (int)Mathf.Ceil(gridArea.widthZ/gridSize);
+		int gridSizeX =  (int)Mathf.Ceil(gridArea.widthX/gridSize);
 		
 		if(point.x >= gridArea.startX && point.x < gridArea.startX + gridArea.widthX && 
 			point.z >= gridArea.startZ && point.z < gridArea.startZ + gridArea.widthZ )
 		{
 			int x = (int)((point.x - gridArea.startX) / gridSize);
 			int z = (int)((point.z - gridArea.startZ) / gridSize);
-			int index = x*gridSizeX + z;
+			int index = x*gridSizeZ + z;
 			
 			// The point lies inside the area, far edges excluded, so index is in range.
 			if(allNode[index].walkable == true)
@@ -152,7 +152,7 @@ public class PathFinderC : MonoBehaviour {
 			{
 				// The ring search stops at half the larger grid dimension. Beyond that the
 				// brute-force scan below gives the answer.
-				for (int i = 0; i < Mathf.Max(gridSizeX/2,gridSizeZ/2); i++)
+				for (int i = 0; i < Mathf.Max(gridSizeZ/2,gridSizeX/2); i++)
 				{
 					List<Node> surroundingNodes = GetSurroundingNodes(index, i);
 					float nearestDistance = Mathf.Infinity;

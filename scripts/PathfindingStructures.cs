@@ -17,10 +17,9 @@ public class Area {
 	public float widthZ;
 	
 	/** Constructor for the Area class */
-	public Area(float sx, float sy, float wx, float wz) {
+	public Area(float sx, float sz, float wx, float wz) {
 		startX = sx;
-		// The second argument is the Z start; the area lies in the XZ plane.
-		startZ = sy;
+		startZ = sz;
 		widthX = wx;
 		widthZ = wz;
 	}
